@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using BriraDor.Unity.Elements.Runtime.Core.Config;
+using BriraDor.Unity.Elements.Runtime.Core.Exceptions;
+using BriraDor.Unity.Elements.Runtime.Core.Models;
+using BriraDor.Unity.Elements.Runtime.Core.Utilities;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace BriraDor.Unity.Elements.Runtime.Core.Lobby
+{
+    /// <summary>
+    /// Thin wrappers over the lobby service's REST routes for rooms and their users.
+    /// </summary>
+    public class BaseLobby
+    {
+        /// <summary>
+        /// Config.URIs must be set before any of these calls, or building the URI throws.
+        /// </summary>
+        public async Task<List<RemoteRoom>> GetAllRemoteRoomsAsync()
+        {
+            string uri = Config.Config.URIs.LobbyURI + "/remote-room";
+            List<RemoteRoom> result = await API.GetAsync<List<RemoteRoom>>(uri);
+
+            return result;
+        }
+        
+        public async Task<RemoteRoom> GetRemoteRoomAsync(long id)
+        {
+            string uri = String.Format("{0}/remote-room/{1}", Config.Config.URIs.LobbyURI, id);
+            RemoteRoom result = await API.GetAsync<RemoteRoom>(uri);
+
+            return result;
+        }
+
+        public async Task<RemoteRoom> CreateRemoteRoomAsync(Models.RemoteRoom remoteRoom)
+        {
+            string uri = Config.Config.URIs.LobbyURI + "/remote-room";
+            RemoteRoom result = await API.PostAsync<RemoteRoom>(uri, remoteRoom);
+
+            return result;
+        }
+
+        /// <summary>
+        /// The route comes from remoteRoom.ID, so the room must already hold the server's id.
+        /// </summary>
+        public async Task<RemoteRoom> UpdateRemoteRoomAsync(RemoteRoom remoteRoom)
+        {
+            string uri = String.Format("{0}/remote-room/{1}", Config.Config.URIs.LobbyURI, remoteRoom.ID);
+            RemoteRoom result = await API.PutAsync<RemoteRoom>(uri, remoteRoom);
+
+            return result;
+        }
+
+        public async Task<RemoteRoom> DeleteRemoteRoomAsync(long roomID)
+        {
+            string uri = String.Format("{0}/remote-room/{1}", Config.Config.URIs.LobbyURI, roomID);
+            RemoteRoom result = await API.DeleteAsync<RemoteRoom>(uri);
+            
+            return result;
+        }
+
+        /// <summary>
+        /// The id here is a room id, which shares the /remote-user/{id} route with update and
+        /// delete, where the id is a membership id.
+        /// </summary>
+        public async Task<List<RemoteUser>> GetAllRemoteUsersAsync(long roomID)
+        {
+            string uri = String.Format("{0}/remote-user/{1}", Config.Config.URIs.LobbyURI, roomID);
+            List<RemoteUser> remoteUsers = await API.GetAsync<List<RemoteUser>>(uri);
+
+            return remoteUsers;
+        }
+
+        public async Task<RemoteUser> AddRemoteUserAsync(RemoteUser remoteUser)
+        {
+            string uri = Config.Config.URIs.LobbyURI + "/remote-user";
+            RemoteUser result = await API.PostAsync<RemoteUser>(uri, remoteUser);
+
+            return result;
+        }
+
+        public async Task<RemoteUser> UpdateRemoteUserAsync(RemoteUser remoteUser)
+        {
+            string uri = String.Format("{0}/remote-user/{1}", Config.Config.URIs.LobbyURI, remoteUser.ID);
+            RemoteUser result = await API.PutAsync<RemoteUser>(uri, remoteUser);
+
+            return result;
+        }
+
+        /// <summary>
+        /// The id is RemoteUser.ID, the membership id, not UserID.
+        /// </summary>
+        public async Task<RemoteUser> DeleteRemoteUserAsync(long remoteUserID)
+        {
+            string uri = String.Format("{0}/remote-user/{1}", Config.Config.URIs.LobbyURI, remoteUserID);
+            RemoteUser result = await API.DeleteAsync<RemoteUser>(uri);
+            
+            return result;
+        }
+    }
+}

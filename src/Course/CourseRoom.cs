@@ -1,0 +1,113 @@
+using BriraDor.Unity.Elements.Runtime.Tools;
+using Newtonsoft.Json;
+using UnityEngine;
+using Sirenix.OdinInspector;
+using Sirenix.Serialization;
+using System;
+using System.Collections;
+
+namespace BriraDor.Unity.Elements.Runtime.Course
+{
+    /// <summary>
+    /// Places the object named "Room" from either a preset or the values typed in. A preset also
+    /// overwrites the typed values.
+    /// </summary>
+    [Serializable]
+    [ExecuteInEditMode]
+    [RequireComponent(typeof(BoxCollider))]
+    public class CourseRoom : MonoBehaviour
+    {
+
+        Hashtable presets;
+        [Tooltip("World Position - Use to overwrite default Vector3.zero")]
+        public Vector3 _position;
+        [Tooltip("Rotation - Use to overwrite default Vector3.zero")]
+        public Vector3 _rotation;
+        [Tooltip("World Scale - Use to overwrite default Vector3.zero")]
+        public Vector3 _scale = new Vector3(1f, 1f, 1f);
+        public Presets.PresetType _preset;
+        public Bounds modelsBounds;
+        [HideInInspector]
+        public BoxCollider roomBounds = new BoxCollider();
+
+        public GameObject stepInformationAnchorObj;
+        public GameObject stepAttachmentsAnchorObj;
+        public GameObject proctoringAnchorObj;
+
+        public enum TransformPreset
+        {
+            None,
+            Left,
+            Right,
+            Up,
+            Down
+        }
+
+
+        void ApplyTransformClicked()
+        {
+            // Only the first object named "Room" is affected; nothing happens if none exists.
+            if (GameObject.Find("Room") != null)
+            {
+                GameObject room = GameObject.Find("Room");
+                var teleportTool = Presets.CreateInstance(_preset);
+
+                if (_preset == Presets.PresetType.None)
+                {
+                    room.transform.position = _position;
+                    room.transform.rotation = Quaternion.Euler(_rotation);
+                    room.transform.localScale = _scale;
+                }
+                else
+                {
+                    room.transform.position = teleportTool._position;
+                    room.transform.rotation = Quaternion.Euler(teleportTool._rotation);
+                    room.transform.localScale = teleportTool._scale;
+                    _position = teleportTool._position;
+                    _rotation = teleportTool._rotation;
+                    _scale = teleportTool._scale;
+                }
+            }
+        }
+
+        void ResetTransformClicked()
+        {
+            if (GameObject.Find("Room") != null)
+            {
+                GameObject room = GameObject.Find("Room");
+                room.transform.position = Vector3.zero;
+                room.transform.rotation = Quaternion.Euler(Vector3.zero);
+                room.transform.localScale = new Vector3(1f, 1f, 1f);
+            }
+            // The stored values are reset even when no Room exists, so inspector and scene can
+            // drift apart.
+            _position = Vector3.zero;
+            _rotation = Vector3.zero;
+            _scale = new Vector3(1f, 1f, 1f);
+        }
+
+        void GeneratePresets()
+        {
+            // Keyed by this class's own TransformPreset values, not by Presets.PresetType.
+            presets = new Hashtable
+            {
+                { TransformPreset.Left, Presets.CreateInstance(Presets.PresetType.Left) },
+                { TransformPreset.Right, Presets.CreateInstance(Presets.PresetType.Right) },
+                { TransformPreset.Up, Presets.CreateInstance(Presets.PresetType.Up) },
+                { TransformPreset.Down, Presets.CreateInstance(Presets.PresetType.Down) },
+            };
+        }
+
+
+
+        void Awake()
+        {
+            // A collider created with new is not a valid Unity component, so the attached
+            // BoxCollider is fetched in place of it.
+            if (roomBounds == null)
+            {
+                roomBounds = GetComponent<BoxCollider>();
+            }
+        }
+    }
+}

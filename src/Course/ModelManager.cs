@@ -1,0 +1,53 @@
+using BriraDor.Unity.Elements.Runtime.Attachments;
+using BriraDor.Unity.Elements.Runtime.Interactions;
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace BriraDor.Unity.Elements.Runtime.Course
+{
+    [Serializable]
+    [ExecuteInEditMode]
+    public class ModelManager : MonoBehaviour
+    {
+        /// <summary>
+        /// Ensures every rendered descendant has a ModelComponent and refreshes its pivot. Inactive
+        /// children are skipped.
+        /// </summary>
+        public void NewModelImported(GameObject obj)
+        {
+            UpdateCalculatedPivotPositionsWith(obj);
+        }
+
+        public void UpdateCalculatedPivotPositionsWith(GameObject obj)
+        {
+            foreach (var renderer in obj.GetComponentsInChildren<Renderer>())
+            {
+                var renderedObj = renderer.gameObject;
+                var comp = renderedObj.GetComponent<ModelComponent>();
+                if (comp == null)
+                {
+                    comp = renderedObj.AddComponent<ModelComponent>();
+                }
+
+                comp.CalculatePivotPosition();
+            }
+        }
+
+        public static Bounds GetCollectedModelsBounds(GameObject obj)
+        {
+            // A default Bounds starts at the origin with zero size, so the result always contains
+            // the origin. Renderers all near (10,0,0) with unit size give a box from 0 to 10.5 on
+            // x.
+            Bounds bounds = new Bounds();
+            var modes = obj.GetComponentsInChildren<Renderer>(true);
+
+            foreach (var mode in modes)
+            {
+                bounds.Encapsulate(mode.bounds);
+            }
+
+            return bounds;
+        }
+    }
+}

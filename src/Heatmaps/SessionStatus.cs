@@ -1,0 +1,17 @@
+using BriraDor.Unity.Elements.Runtime.Data;
+
+namespace BriraDor.Unity.Elements.Runtime.Heatmaps
+{
+    /// <summary>
+    /// Lifecycle state of a heatmap recording session.
+    /// </summary>
+    public enum SessionStatus
+    {
+        Ended,
+        Initialized,
+        Paused,
+        Recording,
+        Stopped,
+        Uninitialized
+    }
+}

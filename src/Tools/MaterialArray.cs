@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+namespace BriraDor.Unity.Elements.Runtime.Tools
+{
+    [Serializable]
+    public struct MaterialArray
+    {
+        public Material[] materials;
+    }
+}
