@@ -34,7 +34,7 @@ namespace BriraDor.Unity.Elements.Runtime.Course
         public Guid id;
         [HideInInspector]
         public string categoryName;
-        [Tutorial]
+        [Tutorial(0)]
         public List<Step> steps;
         private int lastStepCount;
         private CachedStateSystem _stateSystem;

@@ -1,4 +1,3 @@
-using BriraDor.Unity.Elements.Runtime.Data;
 
 namespace BriraDor.Unity.Elements.Runtime.Heatmaps
 {

@@ -1,4 +1,3 @@
-using BriraDor.Unity.Elements.Runtime.Utils;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BriraDor.Unity.Elements.Runtime.Utils;
 using UnityEngine;
 
 namespace BriraDor.Unity.Elements.Runtime.Tools

@@ -6,7 +6,6 @@ using BriraDor.Unity.Elements.Runtime.Core.Exceptions;
 using BriraDor.Unity.Elements.Runtime.Core.Models;
 using BriraDor.Unity.Elements.Runtime.Core.Utilities;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace BriraDor.Unity.Elements.Runtime.Core.Lobby
 {
