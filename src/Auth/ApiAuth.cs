@@ -155,15 +155,13 @@ namespace BriraDor.Unity.Elements.Runtime.Auth
 			AuthToken authToken = ReadAuthToken();
 
 			// The JWT payload is the second dot-separated part, encoded in base64url.
-			string base64Token = authToken.AccessToken.Split('.')[1];
+			string base64Token = authToken.AccessToken.Split('.')[1].Replace('-', '+').Replace('_', '/');
 			// Pads to a multiple of four for Convert.FromBase64String; e.g. length 10 gives
 			// remainder 2, so "==" is added.
 			int base64Mod = base64Token.Length % 4;
 			if (base64Mod != 0)
 				for (int i = 0; i < (4 - base64Mod); i++)
 					base64Token += "=";
-			// URL-safe '-' and '_' characters are not mapped back, so a payload containing them
-			// fails to decode here.
 			byte[] base64Bytes = Convert.FromBase64String(base64Token);
 
 			string jwt = Encoding.UTF8.GetString(base64Bytes);
