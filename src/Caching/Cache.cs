@@ -142,7 +142,7 @@ namespace BriraDor.Unity.Elements.Runtime.Caching
             string jsonString;
             try
             {
-                jsonString = await FileIO.ReadStringFromPathAsync(CacheStorageFilePath, cancellationToken);
+                jsonString = await FileIO.ReadStringFromPathAsync(CacheStorageFilePath, cancellationToken) ?? throw new System.IO.IOException(CacheStorageFilePath);
             }
             catch
             {
