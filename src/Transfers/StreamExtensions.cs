@@ -7,8 +7,8 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
     public static class StreamExtensions
     {
         /// <summary>
-        /// The limit is checked before each write, not per byte. With a 4096-byte buffer and
-        /// maxLength 5000, two full reads write 8192 bytes.
+        /// Each read asks for no more than is left of maxLength, so at most maxLength bytes are
+        /// copied. With a 4096-byte buffer and maxLength 5000, the reads take 4096 and 904 bytes.
         /// </summary>
         internal static async Task CopyFromLengthAsync(this System.IO.Stream fromStream, System.IO.Stream toStream, int bufferSize, long maxLength, Action<long> bytesTransferred, CancellationToken cancellationToken)
         {
@@ -16,7 +16,7 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
             int totalCopied = 0;
             int byteCount;
 
-            while ((byteCount = await fromStream.ReadAsync(buffer, 0, buffer.Length, cancellationToken)) != 0 && totalCopied < maxLength)
+            while (totalCopied < maxLength && (byteCount = await fromStream.ReadAsync(buffer, 0, (int)Math.Min(buffer.Length, maxLength - totalCopied), cancellationToken)) != 0)
             {
                 await toStream.WriteAsync(buffer, 0, byteCount, cancellationToken);
                 totalCopied += byteCount;
