@@ -17,6 +17,12 @@ namespace BackendStandIn
         private readonly ConcurrentDictionary<int, JObject> rooms = new ConcurrentDictionary<int, JObject>();
         private readonly ConcurrentDictionary<int, JObject> members = new ConcurrentDictionary<int, JObject>();
         private int lastID;
+        private int refused;
+
+        /// <summary>
+        /// How many service requests were refused for want of a valid token.
+        /// </summary>
+        public int Refused => refused;
 
         partial void MapServices()
         {
@@ -37,6 +43,8 @@ namespace BackendStandIn
             return async context =>
             {
                 JObject caller = Caller(context.Request);
+                if (caller == null)
+                    Interlocked.Increment(ref refused);
                 return caller == null ? Results.Unauthorized() : await handler(context, caller);
             };
         }
