@@ -14,7 +14,7 @@ namespace Sirenix.OdinInspector
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class HorizontalGroupAttribute : Attribute
     {
-        public string GroupID;
+        internal readonly string GroupID;
         public float LabelWidth;
 
         public HorizontalGroupAttribute(string group)
@@ -26,7 +26,7 @@ namespace Sirenix.OdinInspector
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class LabelTextAttribute : Attribute
     {
-        public string Text;
+        internal readonly string Text;
 
         public LabelTextAttribute(string text)
         {
@@ -37,7 +37,7 @@ namespace Sirenix.OdinInspector
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class LabelWidthAttribute : Attribute
     {
-        public float Width;
+        internal readonly float Width;
 
         public LabelWidthAttribute(float width)
         {
@@ -53,7 +53,7 @@ namespace Sirenix.OdinInspector
         public string Text;
         public T Value;
 
-        public ValueDropdownItem(string text, T value)
+        internal ValueDropdownItem(string text, T value)
         {
             Text = text;
             Value = value;
