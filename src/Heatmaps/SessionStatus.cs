@@ -1,4 +1,3 @@
-
 namespace BriraDor.Unity.Elements.Runtime.Heatmaps
 {
     /// <summary>
