@@ -140,17 +140,18 @@ namespace BriraDor.Unity.Elements.Runtime.Interactions
         {
             // A component that would overshoot is dropped entirely, not clamped to the limit. With
             // upper limit 1 at x 0.9, a delta.x of 0.2 at scale 1 gives no X move at all.
-            if (linearXMotion == ConfigurableJointMotion.Locked || transform.localPosition.x + delta.x / transform.lossyScale.x > runtimeHigherLinearX || transform.localPosition.x + delta.x / transform.lossyScale.x < runtimeLowerLinearX)
+            // Free axes have no limits and pass, as in TranslationConstraint.
+            if (linearXMotion == ConfigurableJointMotion.Locked || linearXMotion != ConfigurableJointMotion.Free && (transform.localPosition.x + delta.x / transform.lossyScale.x > runtimeHigherLinearX || transform.localPosition.x + delta.x / transform.lossyScale.x < runtimeLowerLinearX))
             {
                 delta.x = 0;
             }
 
-            if (linearYMotion == ConfigurableJointMotion.Locked || transform.localPosition.y + delta.y / transform.lossyScale.y > runtimeHigherLinearY || transform.localPosition.y + delta.y / transform.lossyScale.y < runtimeLowerLinearY)
+            if (linearYMotion == ConfigurableJointMotion.Locked || linearYMotion != ConfigurableJointMotion.Free && (transform.localPosition.y + delta.y / transform.lossyScale.y > runtimeHigherLinearY || transform.localPosition.y + delta.y / transform.lossyScale.y < runtimeLowerLinearY))
             {
                 delta.y = 0;
             }
 
-            if (linearZMotion == ConfigurableJointMotion.Locked || transform.localPosition.z + delta.z / transform.lossyScale.z > runtimeHigherLinearZ || transform.localPosition.z + delta.z / transform.lossyScale.z < runtimeLowerLinearZ)
+            if (linearZMotion == ConfigurableJointMotion.Locked || linearZMotion != ConfigurableJointMotion.Free && (transform.localPosition.z + delta.z / transform.lossyScale.z > runtimeHigherLinearZ || transform.localPosition.z + delta.z / transform.lossyScale.z < runtimeLowerLinearZ))
             {
                 delta.z = 0;
             }
@@ -296,7 +297,7 @@ namespace BriraDor.Unity.Elements.Runtime.Interactions
             else if (difference > 180)
             {
                 //if combined distances to extremities are less than the allowed distance, then the object is inside of the allowed range
-                if (distanceToMax + distanceToMin <= 360 - difference)
+                if (distanceToMax + distanceToMin <= 360 - difference + 0.1f)
                 {
                     transform.localRotation = lastValidRotation;
                     return;

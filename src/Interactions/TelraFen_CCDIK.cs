@@ -98,7 +98,7 @@ namespace BriraDor.Unity.Elements.Runtime.Interactions
             {
                 // Each pass works on a growing prefix of the chain, from the bone nearest the
                 // effector upward.
-                for (int i = 0; i < Bones.Length - 2; i++)
+                for (int i = 0; i < Math.Max(Bones.Length - 2, 1); i++)
                 {
                     for (int j = 1; (j < i + 3) && (j < Bones.Length); j++)
                     {
@@ -127,7 +127,7 @@ namespace BriraDor.Unity.Elements.Runtime.Interactions
             int iterationCount = 0;
             do
             {
-                for(int i = 0; i < Bones.Length - 2; i++)
+                for(int i = 0; i < Math.Max(Bones.Length - 2, 1); i++)
                 {
                     for (int j = 1; (j < i + 3) && (j < Bones.Length); j++)
                     {

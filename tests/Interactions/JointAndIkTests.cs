@@ -15,7 +15,7 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Interactions
         private static float Distance(Vector3 a, Vector3 b) => (float)Math.Sqrt((a - b).sqrMagnitude);
 
         [Fact]
-        public void TranslateDropsMovesPastALimitOrOnALockedAxis()
+        public void TranslateDropsMovesPastALimitOrOnALockedAxisAndPassesFreeOnes()
         {
             var lever = new GameObject("Lever").AddComponent<MovableJoint>();
             lever.linearXMotion = ConfigurableJointMotion.Limited;
@@ -23,7 +23,6 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Interactions
             lever.higherXLinearLimit = 1f;
             lever.linearYMotion = ConfigurableJointMotion.Locked;
             lever.linearZMotion = ConfigurableJointMotion.Free;
-            lever.higherZLinearLimit = 100f;
             StandInHost.Frame(0.02f);
 
             lever.Translate(new Vector3(0.5f, 0.5f, 2f));
@@ -58,6 +57,20 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Interactions
             hinge.transform.rotation = Quaternion.AngleAxis(30f, new Vector3(1f, 0f, 0f)) * hinge.transform.rotation;
             StandInHost.Frame(0.02f);
             Assert.Equal(0f, Quaternion.Angle(within, hinge.transform.localRotation), 2);
+
+            var wide = new GameObject("Wide hinge").AddComponent<MovableJoint>();
+            wide.axisofRotation = new Vector3(0f, 1f, 0f);
+            wide.axisLowerAngularLimit = -100f;
+            wide.axisHigherAngularLimit = 100f;
+            StandInHost.Frame(0.02f);
+            wide.Rotate(90f);
+            StandInHost.Frame(0.02f);
+            Quaternion wideWithin = Quaternion.AngleAxis(90f, Vector3.up);
+            Assert.Equal(0f, Quaternion.Angle(wideWithin, wide.transform.localRotation), 2);
+
+            wide.Rotate(60f);
+            StandInHost.Frame(0.02f);
+            Assert.Equal(0f, Quaternion.Angle(wideWithin, wide.transform.localRotation), 2);
         }
 
         [Fact]
@@ -117,6 +130,25 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Interactions
             Assert.False(hinge.enabled);
             Vector3 hingeAxis = elbow.transform.localRotation * new Vector3(0f, 0f, 1f);
             Assert.Equal(0f, Vector3.Angle(new Vector3(0f, 0f, 1f), hingeAxis), 1);
+        }
+
+        [Fact]
+        public void CcdIkWithTheDefaultChainOfTwoTurnsItsBoneToTheTarget()
+        {
+            var arm = new GameObject("Arm");
+            arm.transform.SetParent(new GameObject("Body").transform);
+            arm.transform.position = new Vector3(5f, 0f, 0f);
+            var hand = new GameObject("Hand");
+            hand.transform.SetParent(arm.transform);
+            hand.transform.position = new Vector3(5f, 1f, 0f);
+            var target = new GameObject("Target");
+            target.transform.position = new Vector3(6f, 0f, 0f);
+
+            var ik = hand.AddComponent<TelraFen_CCDIK>();
+            ik.Target = target.transform;
+            StandInHost.Frame(0.02f);
+
+            Assert.True(Distance(hand.transform.position, target.transform.position) <= ik.Delta, $"hand at {hand.transform.position}");
         }
     }
 }
