@@ -203,10 +203,11 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
                 // Starts from the part's own bytesTransferred, so a restarted part continues where
                 // its previous attempt stopped.
                 long fromPosition = part.start + part.bytesTransferred;
-                long maxBytes = chunkSizeDownload - part.bytesTransferred;
+                long maxBytes = part.size - part.bytesTransferred;
+                if (maxBytes <= 0) return true;
                 using (var client = new HttpClient())
                 {
-                    client.DefaultRequestHeaders.Range = new RangeHeaderValue(fromPosition, fromPosition + maxBytes);
+                    client.DefaultRequestHeaders.Range = new RangeHeaderValue(fromPosition, fromPosition + maxBytes - 1);
                     client.Timeout = TimeSpan.FromMinutes(5);
 
                     // FileShare.ReadWrite lets parallel parts hold their own handles on the same

@@ -113,8 +113,8 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
         }
 
         /// <summary>
-        /// Stop takes precedence over cancel. Only when neither is set is IsComplete set and
-        /// Complete raised.
+        /// Stop takes precedence over cancel. Only when neither is set and no error came is
+        /// IsComplete set and Complete raised.
         /// </summary>
         protected void CallActions()
         {
@@ -129,6 +129,8 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
                 Cancelled?.Invoke();
                 return;
             }
+
+            if (error) return;
 
             IsComplete = true;
             Complete?.Invoke();

@@ -92,19 +92,28 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Services
         }
 
         [Fact]
-        public async Task CancelledUploadIsAbortedAndStoresNothing()
+        public async Task CancelledUploadIsAbortedAndStoresNothingAndContinuingItEndsInError()
         {
             await using Backend backend = await Backend.StartAsync();
             var (api, file, bytes) = await SignedInAsync(backend);
             Upload upload = null;
             bool cancelled = false;
+            var tokens = new List<string>();
             upload = new Upload(api, "cancelled.bin", file, ChunkSize, 5, 1) { Cancelled = () => cancelled = true };
 
-            await upload.Start(HaltAfterFirstPart(() => upload, true, UploadedParts, new List<string>()));
+            await upload.Start(HaltAfterFirstPart(() => upload, true, UploadedParts, tokens));
 
             Assert.True(cancelled);
             using (var client = new HttpClient())
                 Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync((await api.GetPresignedDownload("cancelled.bin")).url)).StatusCode);
+
+            var events = new List<string>();
+            var resumed = new Upload(api, "cancelled.bin", file, ChunkSize, 0, 1);
+            resumed.Error = () => events.Add("error");
+            resumed.Complete = () => events.Add("complete");
+            await resumed.Continue(tokens.Last(), token => { });
+            Assert.Equal(new[] { "error" }, events);
+            Assert.False(resumed.IsComplete);
         }
 
         [Fact]
@@ -117,12 +126,27 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Services
             string target = Path.Combine(backend.Folder, "course.bin");
 
             var download = new Download(url, target, ChunkSize, 5, 3);
-            await download.Start(token => { });
+            var finished = new List<string>();
+            await download.Start(finished.Add);
             Assert.True(download.IsComplete);
             Assert.Equal(bytes, File.ReadAllBytes(target));
             for (int i = 0; i < 100 && download.GetProgress() < 100.0; i++)
                 await Task.Delay(20);
-            Assert.True(download.GetProgress() >= 100.0);
+            Assert.Equal(100.0, download.GetProgress());
+
+            // The finished token as the settled download holds it, with one part that holds all
+            // its bytes set back to incomplete.
+            var token = JsonConvert.DeserializeObject<DownloadToken>(finished.Last());
+            foreach (var part in token.Parts)
+                part.bytesTransferred = part.size;
+            token.Parts[1].complete = false;
+            var events = new List<string>();
+            var finishedTokens = new List<string>();
+            var again = new Download(url, target, ChunkSize, 0, 1) { Error = () => events.Add("error"), Complete = () => events.Add("complete") };
+            await again.Continue(JsonConvert.SerializeObject(token), finishedTokens.Add);
+            Assert.Equal(new[] { "complete" }, events);
+            Assert.Equal(bytes, File.ReadAllBytes(target));
+            Assert.All(JsonConvert.DeserializeObject<DownloadToken>(finishedTokens.Last()).Parts, part => Assert.True(part.complete && part.bytesTransferred == part.size));
 
             Download stopped = null;
             var tokens = new List<string>();
