@@ -195,7 +195,7 @@ namespace BriraDor.Unity.Elements.Runtime.Caching
 
             try
             {
-                await FileIO.WriteStringToPathAsync(encodeTask.Result, CacheStorageFilePath, cancellationToken);
+                if (!await FileIO.WriteStringToPathAsync(encodeTask.Result, CacheStorageFilePath, cancellationToken)) throw new System.IO.IOException(CacheStorageFilePath);
             }
             catch
             {

@@ -63,6 +63,9 @@ namespace BriraDor.Unity.Elements.Runtime.Heatmaps
             if (_isInitialized == false)
                 await Init();
 
+            if (_isRunning == true)
+                return;
+
             _isRunning = true;
             _failedCount = 0;
             _retryCount = 0;

@@ -70,6 +70,12 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Caching
             Assert.False(missing.Result);
             Assert.IsType<CacheFileIoError>(missing.Error);
 
+            Directory.CreateDirectory(record.CacheStorageFilePath);
+            CacheTaskResult<Cache<Dictionary<string, int>>, bool> unwritable = await record.SaveAsync(CancellationToken.None);
+            Directory.Delete(record.CacheStorageFilePath);
+            Assert.False(unwritable.Result);
+            Assert.IsType<CacheFileIoError>(unwritable.Error);
+
             var collection = new CollectionCache<string> { Contents = new List<string> { "a", "b" } };
             await collection.SaveAsync(CancellationToken.None);
             var collectionLoaded = new CollectionCache<string>();

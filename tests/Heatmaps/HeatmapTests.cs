@@ -72,6 +72,21 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Heatmaps
         }
 
         [Fact]
+        public async Task SessionsEndedInOneFrameEachReachTheServerOnce()
+        {
+            await using Backend backend = await Backend.StartAsync();
+            Assert.True(await new CoreAuth().LoginAsync(Backend.Email, Backend.Password));
+            string cacheFile = CacheFile("HeatmapCache_101_1");
+            Session[] sessions = { Record("session-shared"), Record("session-shared"), Record("session-shared") };
+
+            foreach (Session session in sessions)
+                session.End();
+
+            await Until(() => backend.Server.Heatmaps.Count >= 3 && File.Exists(cacheFile) && !File.ReadAllText(cacheFile).Contains("session-shared"));
+            Assert.Equal(3, backend.Server.Heatmaps.Count);
+        }
+
+        [Fact]
         public async Task RefusedHeatmapStaysInTheCacheUntilALaterAddUploadsBoth()
         {
             await using Backend backend = await Backend.StartAsync();
