@@ -39,12 +39,13 @@ namespace BriraDor.Unity.Elements.Runtime.Caching
         }
 
         /// <summary>
-        /// GetType().Name is never null, so each subclass name maps to exactly one file. Two caches
-        /// of the same type share a file.
+        /// GetType().Name is never null, so each subclass name maps to exactly one file. A generic
+        /// type adds its type arguments, so CollectionCache&lt;A&gt; and CollectionCache&lt;B&gt; differ.
+        /// Two caches of the same type share a file.
         /// </summary>
         public virtual string CacheStorageIdentifier()
         {
-            return GetType().Name ?? "";
+            return GetType().Name + string.Concat(Array.ConvertAll(GetType().GetGenericArguments(), t => "_" + t.Name));
         }
 
         /// <summary>
@@ -297,13 +298,15 @@ namespace BriraDor.Unity.Elements.Runtime.Caching
         }
 
         /// <summary>
-        /// The base call sets Contents to null, so Initialize restores an empty list. 'new' hides
-        /// the base method: calls through a Cache&lt;List&lt;T&gt;&gt; reference skip the reset.
+        /// The base call sets Contents to null, so Initialize restores an empty list, and its result
+        /// is passed on. 'new' hides the base method: calls through a Cache&lt;List&lt;T&gt;&gt;
+        /// reference skip the reset.
         /// </summary>
-        public new async Task DeleteAsync()
+        public new async Task<CacheTaskResult<Cache<System.Collections.Generic.List<T>>, bool>> DeleteAsync()
         {
-            await base.DeleteAsync();
+            var result = await base.DeleteAsync();
             Initialize();
+            return result;
         }
     }
 }

@@ -12,10 +12,10 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Services
     /// </summary>
     internal class LocalConfig : Config
     {
-        public static void PointAt(BackendServer server)
+        public static void PointAt(BackendServer server, string viewerKey = null)
         {
             viewerConfigUri = server.BaseUrl + "/api/v1/deployment/viewer";
-            viewerDeploymentKey = server.ViewerDeploymentKey;
+            viewerDeploymentKey = viewerKey ?? server.ViewerDeploymentKey;
             editorConfigUri = server.BaseUrl + "/api/v1/deployment/editor";
             editorDeploymentKey = server.EditorDeploymentKey;
         }

@@ -27,6 +27,13 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Services
             Assert.Equal("app", Config.DataPath);
             Assert.True(File.Exists(Path.Combine(backend.Folder, "deploymentData.json")));
 
+            LocalConfig.PointAt(backend.Server, "wrong-key");
+            Config.URIs = null;
+            events.Clear();
+            await Config.InitViewerAsync("app", backend.Folder, Config.SERVER_ENVIROMENT.SERVER_CONFIG_STAGING);
+            Assert.Equal(new[] { "begin", "end" }, events);
+            Assert.Equal(backend.Server.BaseUrl + "/auth", Config.URIs.AuthURI);
+
             await backend.Server.StopAsync();
             Config.URIs = null;
             events.Clear();

@@ -72,6 +72,7 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Services
             Assert.Contains("\"MetaData\":\"{", nodeJson);
             Assert.DoesNotContain("ParentID", nodeJson);
             Assert.Equal("c1", JsonConvert.DeserializeObject<Node>(nodeJson).MetaData.IdString);
+            Assert.Null(JsonConvert.DeserializeObject<Node>(JsonConvert.SerializeObject(new Node { Name = "Pump" })).MetaData);
 
             string assetJson = JsonConvert.SerializeObject(new AssetCreate { Name = "bundle", MetaData = new AssetMetaData { DataType = "BUNDLE_IOS" } });
             Assert.Contains("\"MetaData\":\"{", assetJson);

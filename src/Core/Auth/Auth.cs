@@ -185,7 +185,7 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Auth
         public async Task<bool> ForgotPassword(string email)
         {
             // Exceptions are not caught here, unlike the other calls, so they reach the caller.
-            return await API.GetAsync<bool>(Config.URIs.AuthURI + "/password/request/" + email);
+            return await API.GetAsync<bool>(Config.URIs.AuthURI + "/password/request/" + Uri.EscapeDataString(email));
         }
 
         public void Logout()

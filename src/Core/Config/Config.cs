@@ -45,8 +45,8 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Config
 
         /// <summary>
         /// Returns null on any failure, including network errors and unparsable bodies, so callers
-        /// can fall back to the stored copy. The response status is not checked, so a non-JSON
-        /// error body also ends here as null.
+        /// can fall back to the stored copy. A response that is not a success, whatever its body,
+        /// also ends here as null.
         /// </summary>
         protected static async Task<ConfigDeploymentData> GetConfigAsync(string uri, string key)
         {
@@ -55,6 +55,7 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Config
                 // Download Config Payload
                 var httpClient = new HttpClient { DefaultRequestHeaders = { { "Authorization", key } } };
                 var response = await httpClient.GetAsync(uri);
+                response.EnsureSuccessStatusCode();
                 string responseString = await response.Content.ReadAsStringAsync();
 
                 return JsonConvert.DeserializeObject<ConfigDeploymentData>(responseString);

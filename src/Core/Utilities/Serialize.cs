@@ -17,9 +17,8 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Utilities
         {
             try
             {
-                // OpenOrCreate leaves an empty file behind when the path is missing, so a read of
-                // a new path gives a zero-length body and a default result.
-                using (var fileStream = File.Open(filePath, FileMode.OpenOrCreate))
+                // Opened for reading only; a missing path throws and gives a default result.
+                using (var fileStream = File.Open(filePath, FileMode.Open, FileAccess.Read))
                 {
                     var data = new byte[fileStream.Length];
                     fileStream.Read(data, 0, data.Length);
@@ -38,7 +37,7 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Utilities
         {
             try
             {
-                using (var fileStream = File.Open(filePath, FileMode.OpenOrCreate))
+                using (var fileStream = File.Open(filePath, FileMode.Open, FileAccess.Read))
                 {
                     var data = new byte[fileStream.Length];
 
@@ -58,12 +57,12 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Utilities
         {
             try
             {
-                // FileMode.Create truncates an existing file, so an earlier copy is lost even if
-                // serialization then fails.
+                // Serialized before FileMode.Create truncates an existing file, so a failed
+                // serialization keeps the earlier copy.
+                var stringJson = JsonConvert.SerializeObject(obj);
                 using (var fileStream = File.Open(filePath, FileMode.Create))
                 {
                     var utf8Encoding = new UTF8Encoding(true);
-                    var stringJson = JsonConvert.SerializeObject(obj);
                     var data = utf8Encoding.GetBytes(stringJson);
 
                     await fileStream.WriteAsync(data, 0, data.Length);

@@ -21,10 +21,10 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Utilities
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             JsonSerializerSettings settings = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, MissingMemberHandling = MissingMemberHandling.Ignore };
-            // The token must be a JSON string; any other token type fails the cast.
+            // The token must be a JSON string or null; any other token type fails the cast.
             string json = (string)reader.Value;
 
-            return JsonConvert.DeserializeObject(json, objectType, settings);
+            return json == null ? null : JsonConvert.DeserializeObject(json, objectType, settings);
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
