@@ -36,11 +36,11 @@ namespace BriraDor.Unity.Elements.Runtime.Course
 
         public static Bounds GetCollectedModelsBounds(GameObject obj)
         {
-            // A default Bounds starts at the origin with zero size, so the result always contains
-            // the origin. Renderers all near (10,0,0) with unit size give a box from 0 to 10.5 on
-            // x.
-            Bounds bounds = new Bounds();
+            // Grown from the first renderer's bounds, so the origin is held only when a renderer
+            // reaches it. Renderers all near (10,0,0) with unit size give a box from 9.5 to 10.5
+            // on x.
             var modes = obj.GetComponentsInChildren<Renderer>(true);
+            Bounds bounds = modes.Length > 0 ? modes[0].bounds : new Bounds();
 
             foreach (var mode in modes)
             {

@@ -17,16 +17,15 @@ namespace BriraDor.Unity.Elements.Runtime.Course
 
         public void UpdatePivotGroupWithObject(GameObject obj)
         {
-            // The pivot is the bounds centre, and those bounds include the origin, so a model
-            // placed far from the origin gets its pivot pulled toward zero.
+            // The pivot is the centre of the bounds of the model's renderers.
             Bounds bounds = GetCollectedModelsBounds(obj);
             pivotPosition = bounds.center;
         }
 
         public static Bounds GetCollectedModelsBounds(GameObject obj)
         {
-            Bounds bounds = new Bounds();
             var modes = obj.GetComponentsInChildren<Renderer>(true);
+            Bounds bounds = modes.Length > 0 ? modes[0].bounds : new Bounds();
 
             foreach (var mode in modes)
             {

@@ -75,9 +75,10 @@ namespace BriraDor.Unity.Elements.Runtime.Heatmaps
                 while (_isRunning == true && _cache.Contents.Count > 0 && _retryCount < _maxRetryCount)
                 {
                     _failedCount = 0;
+                    int passCount = _cache.Contents.Count;
                     await ProcessQueue();
 
-                    if (_failedCount == _cache.Contents.Count)
+                    if (_failedCount == passCount)
                         _retryCount += 1;
                 }
 

@@ -140,9 +140,12 @@ namespace BriraDor.Unity.Elements.Runtime.Heatmaps
 
             if (_status == SessionStatus.Recording)
                 StopRecording();
+            else if (_status == SessionStatus.Paused)
+                _series.EndedAt = DateTime.Now;
 
-            // Ending without any StartRecording discards the session without queuing anything.
-            if (Series.Count < 1)
+            // Ending without any StartRecording, or without Initialize, discards the session
+            // without queuing anything.
+            if (Series == null || Series.Count < 1)
             {
                 Debug.LogWarning("No data has been recorded, discarding session..");
                 SetStatus(SessionStatus.Ended);
@@ -237,7 +240,7 @@ namespace BriraDor.Unity.Elements.Runtime.Heatmaps
             SetStatus(SessionStatus.Stopped);
         }
 
-        private void ContinueRecording()
+        public void ContinueRecording()
         {
             if (_status != SessionStatus.Paused)
             {

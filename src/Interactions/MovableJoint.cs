@@ -267,10 +267,10 @@ namespace BriraDor.Unity.Elements.Runtime.Interactions
             }
 
             float difference = axisHigherAngularLimit - axisLowerAngularLimit;
-            localAxisofRotation = axisofRotation.x * transform.right + axisofRotation.y * transform.up + axisofRotation.z * transform.forward;
+            localAxisofRotation = (transform.parent != null ? transform.parent.rotation : Quaternion.identity) * initialRotation * axisofRotation;
             
-            // Any tilt beyond 0.01 degrees from the captured tilt restores the whole last valid
-            // rotation.
+            // The axis stays where RestartLimits found it relative to the parent, so any tilt
+            // beyond 0.01 degrees from the captured tilt restores the whole last valid rotation.
             if (Mathf.Abs(deviationFromAxis - Vector3.Angle(transform.up, localAxisofRotation))> 0.01f)
             {
                 transform.localRotation = lastValidRotation;

@@ -199,10 +199,10 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
                 for (int index = 0; index < (slices + 1); index++)
                 {
                     vertices[x] = vertices[wallStart + index];
-                    // The cap normal is taken from the tangents entry of the ring vertex with the
-                    // same index.
-                    normals[x] = tangents[index];
-                    tangents[x] = new Vector4(nodeTangents[endPointCount - 1].z, 0.0f, nodeTangents[endPointCount - 1].x,
+                    // The cap normal is taken from the tangents entry of the last ring's vertex
+                    // with the same index.
+                    normals[x] = tangents[wallStart + index];
+                    tangents[x] = new Vector4(nodeTangents[(endPointCount - 1) * (stacks - 1)].z, 0.0f, nodeTangents[(endPointCount - 1) * (stacks - 1)].x,
                         1.0f).normalized;
                     uvs[x] = uvs[wallStart + index];
                     x++;

@@ -70,8 +70,8 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
         }
 
         /// <summary>
-        /// Assumes stepIDs is not null. teleportParameters is left unchanged, so after this it no
-        /// longer lines up with stepIDs.
+        /// Assumes stepIDs is not null. teleportParameters loses the same entry, so it still lines
+        /// up with stepIDs.
         /// </summary>
         public void EraseStep(string stepID)
         {
@@ -86,6 +86,7 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
             this.localrotationState.RemoveAt(stepToDelete);
             this.localScaleState.RemoveAt(stepToDelete);
             this.rePosition.RemoveAt(stepToDelete);
+            this.teleportParameters.RemoveAt(stepToDelete);
         }
 
         /// <summary>

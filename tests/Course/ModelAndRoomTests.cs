@@ -28,7 +28,7 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Course
         }
 
         [Fact]
-        public void ImportedModelGetsPivotsAndItsBoundsHoldTheOrigin()
+        public void ImportedModelGetsPivotsAndItsBoundsHoldItsRenderers()
         {
             var model = new GameObject("Model");
             GameObject pump = RenderedCube("Pump", model.transform, new Vector3(10f, 0f, 0f));
@@ -40,10 +40,10 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Course
             Assert.Equal(new Vector3(10f, 0f, 0f), pump.GetComponent<ModelComponent>().pivotPosition);
             Assert.Equal(new Vector3(12f, 1f, 0f), valve.GetComponent<ModelComponent>().pivotPosition);
             Assert.Null(model.GetComponent<ModelComponent>());
-            Assert.Equal(new Vector3(6.25f, 0.5f, 0f), ModelManager.GetCollectedModelsBounds(model).center);
+            Assert.Equal(new Vector3(11f, 0.5f, 0f), ModelManager.GetCollectedModelsBounds(model).center);
             var group = model.AddComponent<PivotGroup>();
             group.UpdatePivotGroupWithObject(model);
-            Assert.Equal(new Vector3(6.25f, 0.5f, 0f), group.pivotPosition);
+            Assert.Equal(new Vector3(11f, 0.5f, 0f), group.pivotPosition);
         }
 
         [Fact]

@@ -57,15 +57,18 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Heatmaps
             string cacheFile = CacheFile("HeatmapCache_101_1");
 
             Session session = Record("session-a");
+            session.ContinueRecording();
+            session.TrackedObject.position = new Vector3(6f, 1.5f, 0f);
+            StandInHost.Frame(0.1f);
             session.StopRecording();
             session.End();
 
             await Until(() => backend.Server.Heatmaps.Count == 1);
             JObject heatmap = backend.Server.Heatmaps[0];
             Assert.Equal("session-a", (string)heatmap["SessionId"]);
-            Assert.Equal(0.5, (double)heatmap["MeteredSeconds"], 3);
+            Assert.Equal(0.6, (double)heatmap["MeteredSeconds"], 3);
             JArray points = (JArray)heatmap["Series"][0]["DataPoints"];
-            Assert.Equal(new[] { 1.0, 2.0, 3.0, 4.0, 5.0 }, points.Select(p => (double)p["position"]["x"]));
+            Assert.Equal(new[] { 1.0, 2.0, 3.0, 4.0, 5.0, 6.0 }, points.Select(p => (double)p["position"]["x"]));
             Assert.Equal(1.0, (double)points[0]["direction"]["z"]);
             Assert.Equal("scene-1", (string)heatmap["Series"][0]["SceneID"]);
             await Until(() => File.Exists(cacheFile) && !File.ReadAllText(cacheFile).Contains("session-a"));

@@ -71,6 +71,10 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Interactions
             wide.Rotate(60f);
             StandInHost.Frame(0.02f);
             Assert.Equal(0f, Quaternion.Angle(wideWithin, wide.transform.localRotation), 2);
+
+            wide.transform.rotation = Quaternion.AngleAxis(30f, new Vector3(1f, 0f, 0f)) * wide.transform.rotation;
+            StandInHost.Frame(0.02f);
+            Assert.Equal(0f, Quaternion.Angle(wideWithin, wide.transform.localRotation), 2);
         }
 
         [Fact]

@@ -85,6 +85,7 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Tools
             Assert.Equal(new[] { first.idString }, playerPosition.stepIDs);
             Assert.Single(valveState.materialState);
             Assert.Single(playerPosition.localpositionState);
+            Assert.Single(playerPosition.teleportParameters);
 
             playerPosition.EraseStep("unknown");
             playerPosition.EraseStep(first.idString);
