@@ -45,10 +45,11 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
 
         public async Task<PresignDetails> GetPresignedDownload(string key)
         {
-            var httpClient = GetClient().Result;
+            var httpClient = await GetClient();
             // The key goes into the path as given, so callers must pass a key that is already
             // valid as a URL path segment.
             var response = await httpClient.GetAsync(ServiceUrl + $"/file/{key}/presign-download");
+            response.EnsureSuccessStatusCode();
             var responseContent = await response.Content.ReadAsStringAsync();
             return JsonConvert.DeserializeObject<PresignDetails>(responseContent);
         }
@@ -60,24 +61,27 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
         /// </summary>
         public async Task<PresignDetails> PresignedUploadAbort(string key, string uploadId)
         {
-            var httpClient = GetClient().Result;
+            var httpClient = await GetClient();
             var response = await httpClient.GetAsync(ServiceUrl + $"/presign-upload/abort/{key}/{uploadId}");
+            response.EnsureSuccessStatusCode();
             var responseContent = await response.Content.ReadAsStringAsync();
             return JsonConvert.DeserializeObject<PresignDetails>(responseContent);
         }
 
         public async Task<PresignDetails> PresignedUploadPartCreate(string key, string uploadId, int partNumber)
         {
-            var httpClient = GetClient().Result;
+            var httpClient = await GetClient();
             var response = await httpClient.GetAsync($"{ServiceUrl}/presign-upload/part/{key}/{uploadId}/{partNumber}");
+            response.EnsureSuccessStatusCode();
             var responseContent = await response.Content.ReadAsStringAsync();
             return JsonConvert.DeserializeObject<PresignDetails>(responseContent);
         }
 
         public async Task<PresignDetails> PresignedUploadComplete(string key, string uploadId)
         {
-            var httpClient = GetClient().Result;
+            var httpClient = await GetClient();
             var response = await httpClient.GetAsync(ServiceUrl + $"/presign-upload/complete/{key}/{uploadId}");
+            response.EnsureSuccessStatusCode();
             var responseContent = await response.Content.ReadAsStringAsync();
             return JsonConvert.DeserializeObject<PresignDetails>(responseContent);
         }
@@ -85,8 +89,9 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
 
         public async Task<PresignDetails> PresignedUploadInit(string key)
         {
-            var httpClient = GetClient().Result;
+            var httpClient = await GetClient();
             var response = await httpClient.GetAsync(ServiceUrl + $"/presign-upload/init/{key}");
+            response.EnsureSuccessStatusCode();
             var responseContent = await response.Content.ReadAsStringAsync();
             return JsonConvert.DeserializeObject<PresignDetails>(responseContent);
         }
@@ -96,8 +101,9 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
         /// </summary>
         public async Task<long> GetSize(string key)
         {
-            var httpClient = GetClient().Result;
+            var httpClient = await GetClient();
             var response = await httpClient.GetAsync(ServiceUrl + $"/file/{key}/details");
+            response.EnsureSuccessStatusCode();
             var responseContent = await response.Content.ReadAsStringAsync();
             var fileDetails = JsonConvert.DeserializeObject<FileDetails>(responseContent);
             return fileDetails.contentLength;

@@ -55,7 +55,8 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
 
         /// <summary>
         /// Resumes from a token string. The file must still exist, because parts open it with
-        /// FileMode.Open. The sizes of completed parts seed the byte count.
+        /// FileMode.Open. The sizes of completed parts and the bytes already written to the others
+        /// seed the byte count.
         /// </summary>
         public async Task Continue(string token, Action<string> tokenAction)
         {
@@ -65,7 +66,7 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
 
             downloadToken = JsonConvert.DeserializeObject<DownloadToken>(token);
             Started?.Invoke();
-            bytesTransferred = downloadToken.Parts.Where(i => i.complete).Sum(i => i.size);
+            bytesTransferred = downloadToken.Parts.Sum(i => i.complete ? i.size : i.bytesTransferred);
             Statistics.StartDateTime = DateTime.Now;
             Statistics.ExpectedBytes = downloadToken.Size;
             Statistics.BytesTransferredTotal = bytesTransferred;
@@ -183,11 +184,12 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
                 });
             });
             updateTimer.Enabled = false;
+            updateTimer.Dispose();
             this.Statistics.Stop();
 
             if (downloadToken.Complete())
             {
-                this.Statistics.BytesTransferred = this.Statistics.BytesTransferredTotal - downloadToken.Size;
+                this.Statistics.BytesTransferred += downloadToken.Size - this.Statistics.BytesTransferredTotal;
                 this.Statistics.BytesTransferredTotal = downloadToken.Size;
                 this.Statistics.CreateDataPoint();
                 var progressPercentage = GetProgress();
@@ -217,13 +219,17 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
                         stream.Seek(fromPosition, SeekOrigin.Begin);
 
                         // Each reported chunk advances the part offset, the overall count and the
-                        // statistics interval counter together.
+                        // statistics interval counter together, under one lock, as reports run on
+                        // pool threads.
                         var progressReporter = new Progress<StreamProgress>(progress =>
                         {
-                            part.bytesTransferred += progress.BytesTransferred;
-                            bytesTransferred += progress.BytesTransferred;
-                            Statistics.BytesTransferred += progress.BytesTransferred;
-                            Statistics.BytesTransferredTotal = bytesTransferred;
+                            lock (Statistics)
+                            {
+                                part.bytesTransferred += progress.BytesTransferred;
+                                bytesTransferred += progress.BytesTransferred;
+                                Statistics.BytesTransferred += progress.BytesTransferred;
+                                Statistics.BytesTransferredTotal = bytesTransferred;
+                            }
                         });
 
                         await client.DownloadAsync(url, stream, progressReporter, cancellationTokenSource.Token);

@@ -22,9 +22,8 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
 
                 using (var download = await response.Content.ReadAsStreamAsync())
                 {
-                    // Nothing is copied when the content length is unknown
-                    if (!contentLength.HasValue)
-                        return;
+                    // The body is copied whole even when the content length is unknown, as with
+                    // chunked or compressed replies.
                     // Ignore progress reporting when no progress reporter was passed
                     if (progress == null)
                     {

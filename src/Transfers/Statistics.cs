@@ -51,14 +51,15 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
         }
 
         /// <summary>
-        /// Each call starts sampling afresh: the interval counter and its start time are reset
-        /// before the timer runs.
+        /// Each call starts sampling afresh: the interval counter and its start time are reset,
+        /// and the timer of an earlier call is released, before the new timer runs.
         /// </summary>
         public void Start()
         {
             BytesTransferred = 0;
             DataPointLastCollectedDateTime = DateTime.Now;
 
+            Timer?.Dispose();
             Timer = new Timer(PollRate);
             Timer.Elapsed += (sender, e) => CreateDataPoint();
             Timer.Enabled = true;

@@ -39,7 +39,7 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
                 throw new ArgumentNullException(nameof(destination));
             if (!destination.CanWrite)
                 throw new ArgumentException("Destination must be writable.", nameof(destination));
-            if (bufferSize < 0)
+            if (bufferSize <= 0)
                 throw new ArgumentOutOfRangeException(nameof(bufferSize));
             byte[] copyBuffer = new byte[bufferSize];
             long totalBytesRead = 0;

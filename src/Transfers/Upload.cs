@@ -242,13 +242,14 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
             });
 
             timer.Enabled = false;
+            timer.Dispose();
             this.Statistics.Stop();
 
             if (uploadToken.Complete())
             {
                 // Once all parts are done, the statistics total is forced to the exact file size
-                // and the overshoot since the last point is recorded as a data point.
-                this.Statistics.BytesTransferred = this.Statistics.BytesTransferredTotal - uploadToken.Size;
+                // and the bytes not yet counted are added to the last data point.
+                this.Statistics.BytesTransferred += uploadToken.Size - this.Statistics.BytesTransferredTotal;
                 this.Statistics.BytesTransferredTotal = uploadToken.Size;
                 this.Statistics.CreateDataPoint();
 
@@ -261,10 +262,11 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
         {
             using (var http_client = new HttpClient())
             {
-                using (var file_stream = System.IO.File.Open(this.filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
-                using (var memory_stream = new System.IO.MemoryStream())
+                // The file is opened inside the try, so a missing or locked file fails the part.
+                try
                 {
-                    try
+                    using (var file_stream = System.IO.File.Open(this.filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
+                    using (var memory_stream = new System.IO.MemoryStream())
                     {
                         file_stream.Seek(part.Start, System.IO.SeekOrigin.Begin);
                         // Up to one chunk is copied into memory; for the last part the copy ends
@@ -277,11 +279,14 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
                         {
                             // Only the difference since the previous report is added, so the
                             // shared counter stays correct across repeated reports for the same
-                            // part.
-                            this.bytesTransferred += progress.TotalBytesTransferred - part.BytesTransferred;
-                            part.BytesTransferred = progress.TotalBytesTransferred;
-                            this.Statistics.BytesTransferred += progress.BytesTransferred;
-                            this.Statistics.BytesTransferredTotal = this.bytesTransferred;
+                            // part. Reports run on pool threads, so they take the lock in turn.
+                            lock (this.Statistics)
+                            {
+                                this.bytesTransferred += progress.TotalBytesTransferred - part.BytesTransferred;
+                                part.BytesTransferred = progress.TotalBytesTransferred;
+                                this.Statistics.BytesTransferred += progress.BytesTransferred;
+                                this.Statistics.BytesTransferredTotal = this.bytesTransferred;
+                            }
                         });
                         StreamContentWithProgress content = new StreamContentWithProgress(memory_stream, 4096, progressReporter);
                         var response = await http_client.PutAsync(part.Url, content, cancellationTokenSource.Token);
@@ -290,14 +295,14 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
 
                         return true;
                     }
-                    catch (Exception)
-                    {
-                        // Bytes counted for the failed part are taken back, so a retry does not
-                        // count them twice.
-                        this.bytesTransferred -= part.BytesTransferred;
-                        part.BytesTransferred = 0;
-                        return false;
-                    }
+                }
+                catch (Exception)
+                {
+                    // Bytes counted for the failed part are taken back, so a retry does not
+                    // count them twice.
+                    this.bytesTransferred -= part.BytesTransferred;
+                    part.BytesTransferred = 0;
+                    return false;
                 }
             }
         }

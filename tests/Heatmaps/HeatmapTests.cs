@@ -30,6 +30,22 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Heatmaps
         }
 
         /// <summary>
+        /// Whether the cache file is there without the session; a file that the queue is writing
+        /// at that moment cannot be read and counts as not yet.
+        /// </summary>
+        private static bool CacheLacks(string file, string sessionId)
+        {
+            try
+            {
+                return File.Exists(file) && !File.ReadAllText(file).Contains(sessionId);
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
         /// Records five frames while the tracked object moves along x, then two paused frames.
         /// </summary>
         private static Session Record(string sessionId)
@@ -71,7 +87,7 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Heatmaps
             Assert.Equal(new[] { 1.0, 2.0, 3.0, 4.0, 5.0, 6.0 }, points.Select(p => (double)p["position"]["x"]));
             Assert.Equal(1.0, (double)points[0]["direction"]["z"]);
             Assert.Equal("scene-1", (string)heatmap["Series"][0]["SceneID"]);
-            await Until(() => File.Exists(cacheFile) && !File.ReadAllText(cacheFile).Contains("session-a"));
+            await Until(() => CacheLacks(cacheFile, "session-a"));
         }
 
         [Fact]
@@ -85,7 +101,7 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Heatmaps
             foreach (Session session in sessions)
                 session.End();
 
-            await Until(() => backend.Server.Heatmaps.Count >= 3 && File.Exists(cacheFile) && !File.ReadAllText(cacheFile).Contains("session-shared"));
+            await Until(() => backend.Server.Heatmaps.Count >= 3 && CacheLacks(cacheFile, "session-shared"));
             Assert.Equal(3, backend.Server.Heatmaps.Count);
         }
 

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using BriraDor.Unity.Elements.Runtime.Auth;
 using BriraDor.Unity.Elements.Runtime.Core.Config;
@@ -48,6 +49,26 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Services
             };
         }
 
+        /// <summary>
+        /// Answers with the given body and no Content-Length, as a chunked or compressed reply does.
+        /// </summary>
+        private sealed class UnknownLengthHandler : HttpMessageHandler
+        {
+            private readonly byte[] body;
+
+            public UnknownLengthHandler(byte[] body)
+            {
+                this.body = body;
+            }
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                var response = new HttpResponseMessage(HttpStatusCode.OK) { Content = new ByteArrayContent(body) };
+                response.Content.Headers.ContentLength = null;
+                return Task.FromResult(response);
+            }
+        }
+
         private static int UploadedParts(string token) => JsonConvert.DeserializeObject<UploadToken>(token).Parts.Count(p => p.Complete);
 
         private static int DownloadedParts(string token) => JsonConvert.DeserializeObject<DownloadToken>(token).Parts.Count(p => p.complete);
@@ -73,6 +94,8 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Services
             Assert.Equal(5, UploadedParts(tokens.Last()));
             Assert.Equal("Transfer completed.", upload.Statistics.PrettyFormattedDetails());
             Assert.Equal(bytes.LongLength, await api.GetSize("manual.bin"));
+            var signedOut = new TransfersAPI(new ApiAuth(Config.URIs.AuthURI, Path.Combine(backend.Folder, "none.json")), Config.URIs.TransferURI);
+            Assert.Equal("Authentication Failed", (await Assert.ThrowsAsync<Exception>(() => signedOut.GetSize("manual.bin"))).Message);
             using (var client = new HttpClient())
                 Assert.Equal(bytes, await client.GetByteArrayAsync((await api.GetPresignedDownload("manual.bin")).url));
 
@@ -83,6 +106,11 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Services
             Assert.True(stopped.IsStopped);
             Assert.False(stopped.IsComplete);
             Assert.InRange(UploadedParts(stoppedTokens.Last()), 1, 4);
+
+            var errors = new List<string>();
+            var missing = new Upload(api, "resumed.bin", Path.Combine(backend.Folder, "gone.bin"), ChunkSize, 0, 1) { Error = () => errors.Add("error") };
+            await missing.Continue(stoppedTokens.Last(), token => { });
+            Assert.Equal(new[] { "error" }, errors);
 
             var resumed = new Upload(api, "resumed.bin", file, ChunkSize, 5, 1);
             await resumed.Continue(stoppedTokens.Last(), token => { });
@@ -133,6 +161,9 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Services
             for (int i = 0; i < 100 && download.GetProgress() < 100.0; i++)
                 await Task.Delay(20);
             Assert.Equal(100.0, download.GetProgress());
+            var unknownLength = new MemoryStream();
+            await new HttpClient(new UnknownLengthHandler(bytes)).DownloadAsync(url, unknownLength);
+            Assert.Equal(bytes, unknownLength.ToArray());
 
             // The finished token as the settled download holds it, with one part that holds all
             // its bytes set back to incomplete.
