@@ -108,7 +108,7 @@ namespace BackendStandIn
             {
                 string key = (string)data["DeploymentKeys"][kind];
                 if (key == null || request.Headers.Authorization.ToString() != key)
-                    return Results.Content(JsonConvert.SerializeObject(new JObject { ["error"] = "Unknown deployment key" }), "application/json", null, 401);
+                    return Results.Content("{\"error\":\"Unknown deployment key\"}", "application/json", null, 401);
 
                 var uris = new JObject
                 {

@@ -162,7 +162,8 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Services
                 await Task.Delay(20);
             Assert.Equal(100.0, download.GetProgress());
             var unknownLength = new MemoryStream();
-            await new HttpClient(new UnknownLengthHandler(bytes)).DownloadAsync(url, unknownLength);
+            using (var client = new HttpClient(new UnknownLengthHandler(bytes)))
+                await client.DownloadAsync(url, unknownLength);
             Assert.Equal(bytes, unknownLength.ToArray());
 
             // The finished token as the settled download holds it, with one part that holds all

@@ -48,18 +48,16 @@ namespace BriraDor.Unity.Elements.Runtime.Tests.Tools
             Assert.Equal(TubeMath.getVertexCount(4, 12, 12, false), mesh.vertices.Length);
             AssertRing(mesh.vertices, mesh.vertices.Length - 13, cable, new Vector3(1f, 2f, 0f));
 
+            cable.points[3] = new Vector3(3f, 3f, 0f);
+            cable.controlPoints[3] = new Vector3(3f, 3f, 0.5f);
+            cable.UpdateMesh();
+            AssertRing(cable.tubeMesh.vertices, mesh.vertices.Length - 13, cable, new Vector3(1f, 3f, 0f));
+
             cable.includeEndCaps = true;
             cable.RecreateMesh();
             int body = TubeMath.getVertexCount(4, 12, 12, false);
             Assert.Equal((Vector3)cable.tubeMesh.tangents[body - 1], cable.tubeMesh.normals[body]);
             Assert.NotEqual((Vector3)cable.tubeMesh.tangents[0], cable.tubeMesh.normals[body]);
-            cable.includeEndCaps = false;
-            cable.RecreateMesh();
-
-            cable.points[3] = new Vector3(3f, 3f, 0f);
-            cable.controlPoints[3] = new Vector3(3f, 3f, 0.5f);
-            cable.UpdateMesh();
-            AssertRing(cable.tubeMesh.vertices, mesh.vertices.Length - 13, cable, new Vector3(1f, 3f, 0f));
         }
 
         [Fact]
