@@ -28,7 +28,7 @@ namespace BriraDor.Unity.Elements.Runtime.Caching
         {
             // Each concrete cache type gets its own file, named after its type, under
             // cache/database.
-            get { return Constants.Paths.StoragePath + "/cache/database/" + CacheStorageIdentifier() + ".json"; }
+            get { return Constants.Paths.StoragePath + Constants.Paths.CacheRootPath + Constants.Paths.CacheDatabasePath + "/" + CacheStorageIdentifier() + ".json"; }
         }
 
         /// <summary>
