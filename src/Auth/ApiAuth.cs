@@ -43,8 +43,7 @@ namespace BriraDor.Unity.Elements.Runtime.Auth
 			if (!IsAuthenticated)
 				return null;
 
-			AuthToken authToken = JsonConvert.DeserializeObject<AuthToken>(File.ReadAllText(filePath));
-			return authToken;
+			return JsonConvert.DeserializeObject<AuthToken>(File.ReadAllText(filePath));
 		}
 
 		public async Task<bool> Login(string email, string password)

@@ -30,8 +30,6 @@ namespace BriraDor.Unity.Elements.Runtime.Settings
         /// </summary>
         public float PhoneRatio()
         {
-            // Fallback for undefined enum values.
-            float ratio = .5f;
             switch (phonePreview)
             {
                 case PhoneModels.Iphone:
@@ -43,7 +41,8 @@ namespace BriraDor.Unity.Elements.Runtime.Settings
                 case PhoneModels.GalaxyNote9:
                     return 0.4864865f;
                 default:
-                    return ratio;
+                    // Fallback for undefined enum values.
+                    return .5f;
             }
         }
 
@@ -52,7 +51,6 @@ namespace BriraDor.Unity.Elements.Runtime.Settings
         /// </summary>
         public float DesktopRatio()
         {
-            float ratio = 1.3f;
             switch (desktopPreview)
             {
                 case DesktopModes.Ipad:
@@ -66,7 +64,7 @@ namespace BriraDor.Unity.Elements.Runtime.Settings
                 case DesktopModes.Wide21_9:
                     return 2.3333333f;
                 default:
-                    return ratio;
+                    return 1.3f;
             }
         }
     }

@@ -103,8 +103,7 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Auth
         /// </summary>
         public async void RetrieveAccounts()
         {
-            var accounts = await GetAccounts(JwtFile.JwtToken?.RefreshToken);
-            Accounts = accounts;
+            Accounts = await GetAccounts(JwtFile.JwtToken?.RefreshToken);
         }
 
         public async Task<bool> LoginAsync(string email, string password)
@@ -158,8 +157,7 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Auth
         {
             try
             {
-                String imageURL = await API.GetAsync<string>($"{Config.URIs.AuthURI}/white-label/{organizationID}/logo");
-                return imageURL;
+                return await API.GetAsync<string>($"{Config.URIs.AuthURI}/white-label/{organizationID}/logo");
             }
             catch (Exception)
             {

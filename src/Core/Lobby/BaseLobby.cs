@@ -20,25 +20,19 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Lobby
         public async Task<List<RemoteRoom>> GetAllRemoteRoomsAsync()
         {
             string uri = Config.Config.URIs.LobbyURI + "/remote-room";
-            List<RemoteRoom> result = await API.GetAsync<List<RemoteRoom>>(uri);
-
-            return result;
+            return await API.GetAsync<List<RemoteRoom>>(uri);
         }
         
         public async Task<RemoteRoom> GetRemoteRoomAsync(long id)
         {
             string uri = String.Format("{0}/remote-room/{1}", Config.Config.URIs.LobbyURI, id);
-            RemoteRoom result = await API.GetAsync<RemoteRoom>(uri);
-
-            return result;
+            return await API.GetAsync<RemoteRoom>(uri);
         }
 
-        public async Task<RemoteRoom> CreateRemoteRoomAsync(Models.RemoteRoom remoteRoom)
+        public async Task<RemoteRoom> CreateRemoteRoomAsync(RemoteRoom remoteRoom)
         {
             string uri = Config.Config.URIs.LobbyURI + "/remote-room";
-            RemoteRoom result = await API.PostAsync<RemoteRoom>(uri, remoteRoom);
-
-            return result;
+            return await API.PostAsync<RemoteRoom>(uri, remoteRoom);
         }
 
         /// <summary>
@@ -47,17 +41,13 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Lobby
         public async Task<RemoteRoom> UpdateRemoteRoomAsync(RemoteRoom remoteRoom)
         {
             string uri = String.Format("{0}/remote-room/{1}", Config.Config.URIs.LobbyURI, remoteRoom.ID);
-            RemoteRoom result = await API.PutAsync<RemoteRoom>(uri, remoteRoom);
-
-            return result;
+            return await API.PutAsync<RemoteRoom>(uri, remoteRoom);
         }
 
         public async Task<RemoteRoom> DeleteRemoteRoomAsync(long roomID)
         {
             string uri = String.Format("{0}/remote-room/{1}", Config.Config.URIs.LobbyURI, roomID);
-            RemoteRoom result = await API.DeleteAsync<RemoteRoom>(uri);
-            
-            return result;
+            return await API.DeleteAsync<RemoteRoom>(uri);
         }
 
         /// <summary>
@@ -67,25 +57,19 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Lobby
         public async Task<List<RemoteUser>> GetAllRemoteUsersAsync(long roomID)
         {
             string uri = String.Format("{0}/remote-user/{1}", Config.Config.URIs.LobbyURI, roomID);
-            List<RemoteUser> remoteUsers = await API.GetAsync<List<RemoteUser>>(uri);
-
-            return remoteUsers;
+            return await API.GetAsync<List<RemoteUser>>(uri);
         }
 
         public async Task<RemoteUser> AddRemoteUserAsync(RemoteUser remoteUser)
         {
             string uri = Config.Config.URIs.LobbyURI + "/remote-user";
-            RemoteUser result = await API.PostAsync<RemoteUser>(uri, remoteUser);
-
-            return result;
+            return await API.PostAsync<RemoteUser>(uri, remoteUser);
         }
 
         public async Task<RemoteUser> UpdateRemoteUserAsync(RemoteUser remoteUser)
         {
             string uri = String.Format("{0}/remote-user/{1}", Config.Config.URIs.LobbyURI, remoteUser.ID);
-            RemoteUser result = await API.PutAsync<RemoteUser>(uri, remoteUser);
-
-            return result;
+            return await API.PutAsync<RemoteUser>(uri, remoteUser);
         }
 
         /// <summary>
@@ -94,9 +78,7 @@ namespace BriraDor.Unity.Elements.Runtime.Core.Lobby
         public async Task<RemoteUser> DeleteRemoteUserAsync(long remoteUserID)
         {
             string uri = String.Format("{0}/remote-user/{1}", Config.Config.URIs.LobbyURI, remoteUserID);
-            RemoteUser result = await API.DeleteAsync<RemoteUser>(uri);
-            
-            return result;
+            return await API.DeleteAsync<RemoteUser>(uri);
         }
     }
 }
