@@ -22,8 +22,8 @@ namespace BriraDor.Unity.Elements.Runtime.Course
 
             if (target.transform.hasChanged)
             {
-                var aTarget = target.GetComponent<Collider>();
-                if (aTarget == null)
+                var targetCollider = target.GetComponent<Collider>();
+                if (targetCollider == null)
                 {
                     target = null;
                     return;

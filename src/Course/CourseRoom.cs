@@ -50,7 +50,7 @@ namespace BriraDor.Unity.Elements.Runtime.Course
             if (GameObject.Find("Room") != null)
             {
                 GameObject room = GameObject.Find("Room");
-                var teleportTool = Presets.CreateInstance(_preset);
+                var preset = Presets.CreateInstance(_preset);
 
                 if (_preset == Presets.PresetType.None)
                 {
@@ -60,12 +60,12 @@ namespace BriraDor.Unity.Elements.Runtime.Course
                 }
                 else
                 {
-                    room.transform.position = teleportTool._position;
-                    room.transform.rotation = Quaternion.Euler(teleportTool._rotation);
-                    room.transform.localScale = teleportTool._scale;
-                    _position = teleportTool._position;
-                    _rotation = teleportTool._rotation;
-                    _scale = teleportTool._scale;
+                    room.transform.position = preset._position;
+                    room.transform.rotation = Quaternion.Euler(preset._rotation);
+                    room.transform.localScale = preset._scale;
+                    _position = preset._position;
+                    _rotation = preset._rotation;
+                    _scale = preset._scale;
                 }
             }
         }

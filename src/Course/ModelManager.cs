@@ -39,12 +39,12 @@ namespace BriraDor.Unity.Elements.Runtime.Course
             // Grown from the first renderer's bounds, so the origin is held only when a renderer
             // reaches it. Renderers all near (10,0,0) with unit size give a box from 9.5 to 10.5
             // on x.
-            var modes = obj.GetComponentsInChildren<Renderer>(true);
-            Bounds bounds = modes.Length > 0 ? modes[0].bounds : new Bounds();
+            var renderers = obj.GetComponentsInChildren<Renderer>(true);
+            Bounds bounds = renderers.Length > 0 ? renderers[0].bounds : new Bounds();
 
-            foreach (var mode in modes)
+            foreach (var renderer in renderers)
             {
-                bounds.Encapsulate(mode.bounds);
+                bounds.Encapsulate(renderer.bounds);
             }
 
             return bounds;

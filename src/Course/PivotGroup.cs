@@ -24,12 +24,12 @@ namespace BriraDor.Unity.Elements.Runtime.Course
 
         public static Bounds GetCollectedModelsBounds(GameObject obj)
         {
-            var modes = obj.GetComponentsInChildren<Renderer>(true);
-            Bounds bounds = modes.Length > 0 ? modes[0].bounds : new Bounds();
+            var renderers = obj.GetComponentsInChildren<Renderer>(true);
+            Bounds bounds = renderers.Length > 0 ? renderers[0].bounds : new Bounds();
 
-            foreach (var mode in modes)
+            foreach (var renderer in renderers)
             {
-                bounds.Encapsulate(mode.bounds);
+                bounds.Encapsulate(renderer.bounds);
             }
 
             return bounds;

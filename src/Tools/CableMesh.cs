@@ -41,11 +41,11 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
         {
             
 
-            MeshFilter m_MeshFilter = GetComponent<MeshFilter>();
+            MeshFilter meshFilter = GetComponent<MeshFilter>();
 
             // An existing shared mesh means the cable was already set up, so nothing is rebuilt
             // and no points are added twice.
-            if (m_MeshFilter.sharedMesh != null)
+            if (meshFilter.sharedMesh != null)
             {
 
                 return;
@@ -66,15 +66,15 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
             curveOrigins = null;
             curveTangents = null;
 
-            m_MeshFilter.sharedMesh = GenerateMesh(out curveOrigins, out curveTangents);
+            meshFilter.sharedMesh = GenerateMesh(out curveOrigins, out curveTangents);
             GetComponent<Renderer>().material = new Material(Shader.Find("Standard"));
 
         }
         public void InitializeLoop()
         {
             
-            MeshFilter m_MeshFilter = GetComponent<MeshFilter>();
-            m_MeshFilter.sharedMesh = null;
+            MeshFilter meshFilter = GetComponent<MeshFilter>();
+            meshFilter.sharedMesh = null;
 
             curveOrigins = null;
             curveTangents = null;
@@ -127,7 +127,7 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
             curveOrigins = null;
             curveTangents = null;
 
-            m_MeshFilter.sharedMesh = GenerateMesh(out curveOrigins, out curveTangents);
+            meshFilter.sharedMesh = GenerateMesh(out curveOrigins, out curveTangents);
             GetComponent<Renderer>().material = new Material(Shader.Find("Standard"));
 
         }

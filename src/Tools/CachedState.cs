@@ -287,14 +287,14 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
             // Places the animation panel one world unit above the object.
             animAttachment.VRPaneltransform.position = transform.position + Vector3.up;
 
-            var holdInteraction2 = new HoldInteraction
+            var newHoldInteraction = new HoldInteraction
             {
                 target = collider,
                 Action = TriggerAction.ANIMATION,
                 ActionStartAnim = animAttachment
             };
 
-            step.holdInteractions.Add(holdInteraction2);
+            step.holdInteractions.Add(newHoldInteraction);
 
             return animAttachment;
 
@@ -366,14 +366,14 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
             // Places the media panel one world unit above the object.
             mediaAttachment.VRPaneltransform.position = transform.position + Vector3.up;
 
-            var holdInteraction2 = new HoldInteraction
+            var newHoldInteraction = new HoldInteraction
             {
                 target = collider,
                 Action = TriggerAction.MEDIA,
                 ActionStartMedia = mediaAttachment
             };
 
-            step.holdInteractions.Add(holdInteraction2);
+            step.holdInteractions.Add(newHoldInteraction);
 
             return mediaAttachment;
 

@@ -46,14 +46,14 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
                 }
             }
 
-            var playerSteps = UnityEngine.Object.FindObjectOfType<Course.Course>().transform.parent.GetComponentInChildren<VRStepPosition>(true);
-            if (playerSteps != null)
+            var vrStepPosition = UnityEngine.Object.FindObjectOfType<Course.Course>().transform.parent.GetComponentInChildren<VRStepPosition>(true);
+            if (vrStepPosition != null)
             {
-                for (var i = playerSteps.stepIDs.Count - 1; i >= 0; i--)
+                for (var i = vrStepPosition.stepIDs.Count - 1; i >= 0; i--)
                 {
-                    if (!course.steps.Any(s => s.idString == playerSteps.stepIDs[i]))
+                    if (!course.steps.Any(s => s.idString == vrStepPosition.stepIDs[i]))
                     {
-                        playerSteps.EraseStep(playerSteps.stepIDs[i]);
+                        vrStepPosition.EraseStep(vrStepPosition.stepIDs[i]);
                     }
                 }
             }

@@ -15,11 +15,11 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
         /// </summary>
         public static int getTriangleIndexCount(int endPointCount, int stacks, int slices, bool includeCaps)
         {
-            int index = endPointCount * stacks * slices * 2 * 3;
+            int count = endPointCount * stacks * slices * 2 * 3;
 
-            if (includeCaps) { index += slices * 3 * 2; }
+            if (includeCaps) { count += slices * 3 * 2; }
 
-            return index;
+            return count;
         }
 
         /// <summary>
