@@ -49,11 +49,7 @@ namespace BriraDor.Unity.Elements.Runtime.Course
 
             // Display index is one-based; for example, index 0 with slide text "Intro" becomes "1
             // : Intro".
-            int indexValue = index + 1;
-            var building = indexValue.ToString() + " : " + step.slideText;
-
-
-            step.displayIndex = building;
+            step.displayIndex = (index + 1) + " : " + step.slideText;
         }
 
         private void Start()

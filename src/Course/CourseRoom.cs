@@ -24,7 +24,7 @@ namespace BriraDor.Unity.Elements.Runtime.Course
         [Tooltip("Rotation - Use to overwrite default Vector3.zero")]
         public Vector3 _rotation;
         [Tooltip("World Scale - Use to overwrite default Vector3.zero")]
-        public Vector3 _scale = new Vector3(1f, 1f, 1f);
+        public Vector3 _scale = Vector3.one;
         public Presets.PresetType _preset;
         public Bounds modelsBounds;
         [HideInInspector]
@@ -77,13 +77,13 @@ namespace BriraDor.Unity.Elements.Runtime.Course
                 GameObject room = GameObject.Find("Room");
                 room.transform.position = Vector3.zero;
                 room.transform.rotation = Quaternion.Euler(Vector3.zero);
-                room.transform.localScale = new Vector3(1f, 1f, 1f);
+                room.transform.localScale = Vector3.one;
             }
             // The stored values are reset even when no Room exists, so inspector and scene can
             // drift apart.
             _position = Vector3.zero;
             _rotation = Vector3.zero;
-            _scale = new Vector3(1f, 1f, 1f);
+            _scale = Vector3.one;
         }
 
         void GeneratePresets()

@@ -43,7 +43,7 @@ namespace BriraDor.Unity.Elements.Runtime.Course
         [HideInInspector]
         public Vector3 _rotation;
         [HideInInspector]
-        public Vector3 _scale = new Vector3(1f, 1f, 1f);
+        public Vector3 _scale = Vector3.one;
         [HideInInspector]
         public float _zoomScale = 1f;
         [HideInInspector]

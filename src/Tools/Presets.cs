@@ -20,35 +20,23 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
             switch (type)
             {
                 case PresetType.None:
-                    _presets.Init(Vector3.zero, Vector3.zero, new Vector3(1, 1, 1));
+                    _presets.Init(Vector3.zero, Vector3.zero, Vector3.one);
                     break;
                 case PresetType.Left:
-                    Vector3 p = new Vector3(0, 0, 0);
-                    Vector3 r = new Vector3(0, 90, 0);
-                    Vector3 s = new Vector3(1, 1, 1);
-                    _presets.Init(p, r, s);
+                    _presets.Init(Vector3.zero, new Vector3(0, 90, 0), Vector3.one);
                     break;
                 case PresetType.Right:
-                    p = new Vector3(0, 0, 0);
-                    r = new Vector3(0, -90, 0);
-                    s = new Vector3(1, 1, 1);
-                    _presets.Init(p, r, s);
+                    _presets.Init(Vector3.zero, new Vector3(0, -90, 0), Vector3.one);
                     break;
                 case PresetType.Up:
-                    p = new Vector3(0, 0, 0);
-                    r = new Vector3(0, 0, 90);
-                    s = new Vector3(1, 1, 1);
-                    _presets.Init(p, r, s);
+                    _presets.Init(Vector3.zero, new Vector3(0, 0, 90), Vector3.one);
                     break;
                 case PresetType.Down:
-                    p = new Vector3(0, 0, 0);
-                    r = new Vector3(0, 0, -90);
-                    s = new Vector3(1, 1, 1);
-                    _presets.Init(p, r, s);
+                    _presets.Init(Vector3.zero, new Vector3(0, 0, -90), Vector3.one);
                     break;
                 // Values outside the enum fall back to the same identity transform as None.
                 default:
-                    _presets.Init(Vector3.zero, Vector3.zero, new Vector3(1, 1, 1));
+                    _presets.Init(Vector3.zero, Vector3.zero, Vector3.one);
                     break;
             }
 
@@ -72,9 +60,9 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
         /// <summary>
         /// Field defaults give an identity transform even when Init is never called.
         /// </summary>
-        public Vector3 _position = new Vector3(0f, 0f, 0f);
-        public Vector3 _rotation = new Vector3(0f, 0f, 0f);
-        public Vector3 _scale = new Vector3(1f, 1f, 1f);
+        public Vector3 _position = Vector3.zero;
+        public Vector3 _rotation = Vector3.zero;
+        public Vector3 _scale = Vector3.one;
 
         #endregion
 
