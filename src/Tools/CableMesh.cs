@@ -11,9 +11,9 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
         public bool includeEndCaps;
 
         [Tooltip("UV coordinates are over the entire tube. The X scale is along the length of the tube and the Y scale is around its radius. If you want the texture to repeat each stack, set the X scale to the number of stacks.")]
-        public Vector2 uvScale = (Vector2)(Vector3.zero + new Vector3(1.0f, 1.0f, 0.0f));
+        public Vector2 uvScale = new Vector2(1.0f, 1.0f);
         [Tooltip("Used to offset texture coordinates.")]
-        public Vector2 uvOffset = (Vector2)Vector3.zero;
+        public Vector2 uvOffset = new Vector2(0.0f, 0.0f);
 
         public Vector3[] cp;
         public Vector3[] ep;
@@ -193,16 +193,16 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
             // Ensure that there aren't large numbers of stacks or slices that
             // would lead to exceptionally large arrays being built. Max is
             // arbitrary, but no one would likely need more.
-            if (stacks > (10000))
+            if (stacks > 10000)
             {
                 Debug.LogErrorFormat("Stacks or slices is too large, max: {0}",
-                                     (10000));
+                                     10000);
                 return null;
             }
-            if (slices > (10000))
+            if (slices > 10000)
             {
                 Debug.LogErrorFormat("Slices is too large, max: {0}",
-                                     (10000));
+                                     10000);
                 return null;
             }
             // At least two stacks and two slices are needed to form any triangles.
@@ -238,7 +238,7 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
                                         includeEndCaps, triangles);
 
             // Create and assign the mesh.
-            Mesh mesh = new Mesh()
+            return new Mesh()
             {
                 vertices = vertices,
                 normals = normals,
@@ -246,8 +246,6 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
                 uv = uvs,
                 triangles = triangles
             };
-
-            return mesh;
         }
 
 
@@ -266,10 +264,10 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
             // Rotate the end points to be local to this object.
             for (int i = 0; i < points.Count; i++)
             {
-                ep[i] = (this.transform.InverseTransformPoint(points[i]));
+                ep[i] = this.transform.InverseTransformPoint(points[i]);
                 // Assumes controlPoints has at least as many entries as points; AddPoint and
                 // InitializeLoop keep the two lists the same length.
-                cp[i] = (this.transform.InverseTransformPoint(controlPoints[i]));
+                cp[i] = this.transform.InverseTransformPoint(controlPoints[i]);
             }
         }
         public void AddPoint(Vector3 position)

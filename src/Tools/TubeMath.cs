@@ -141,13 +141,13 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
                     // Divides by the ring count rather than count minus one, so the U coordinate
                     // stays below 1 at the last ring.
                     int totalStack = (endPointCount - 1) * (stacks - 1) + 1;
-                    float worldStack = ((float)(node + link * (stacks - 1))) / ((float)totalStack);
+                    float worldStack = (float)(node + link * (stacks - 1)) / totalStack;
 
                     for (int index = 0; index < slices + 1; index++)
                     {
                         // The last index gives 1, landing on the same position as index 0 but with
                         // a separate UV seam value.
-                        float nodeSlicePercent = ((float)index) / ((float)slices);
+                        float nodeSlicePercent = (float)index / slices;
                         float radian = Mathf.PI * 2 * nodeSlicePercent;
                         Vector3 vert = new Vector3(Mathf.Cos(radian) * radius, Mathf.Sin(radian) * radius, 0f);
 
@@ -233,13 +233,13 @@ namespace BriraDor.Unity.Elements.Runtime.Tools
             {
                 Vector3 currControl = controlPoints[link];
                 Vector3 currEnd = points[link];
-                int stacksLoop = (link == (endPointCount - 1)) ? (stacks) : (stacks - 1);
+                int stacksLoop = (link == endPointCount - 1) ? stacks : stacks - 1;
 
                 for (int node = 0; node < stacksLoop; node++)
                 {
                     // t runs 0..1 inclusive only on the last link; other links stop one step short
                     // because the next link starts where they end.
-                    float t = ((float)node) / ((float)(stacks - 1));
+                    float t = (float)node / (stacks - 1);
                     int x = node + (link - 1) * (stacks - 1);
 
                     float w0 = (1 - t) * (1 - t) * (1 - t);

@@ -36,11 +36,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static implicit operator Vector2(Vector3 v)
-        {
-            return new Vector2(v.x, v.y);
-        }
-
         public override string ToString()
         {
             return $"({x:F2}, {y:F2})";
