@@ -35,10 +35,10 @@ namespace BriraDor.Unity.Elements.Runtime.Course
 
         public void CalculatePivotPosition()
         {
-            var mMeshRenderer = gameObject.GetComponent<Renderer>();
-            if (mMeshRenderer != null)
+            var meshRenderer = gameObject.GetComponent<Renderer>();
+            if (meshRenderer != null)
             {
-                pivotPosition = mMeshRenderer.bounds.center;
+                pivotPosition = meshRenderer.bounds.center;
             }
         }
 
@@ -71,18 +71,18 @@ namespace BriraDor.Unity.Elements.Runtime.Course
 
             foreach (var c in children)
             {
-                var mComp = c.gameObject.GetComponent<ModelComponent>();
-                if (mComp != null && mComp.originalActiveState)
+                var modelComponent = c.gameObject.GetComponent<ModelComponent>();
+                if (modelComponent != null && modelComponent.originalActiveState)
                 {
-                    mComp.gameObject.SetActive(true);
-                    if (mComp._mMeshRenderer != null)
+                    modelComponent.gameObject.SetActive(true);
+                    if (modelComponent._mMeshRenderer != null)
                     {
-                        mComp._mMeshRenderer.enabled = true;
+                        modelComponent._mMeshRenderer.enabled = true;
                     }
 
-                    if (mComp._mCollider != null)
+                    if (modelComponent._mCollider != null)
                     {
-                        mComp._mCollider.enabled = true;
+                        modelComponent._mCollider.enabled = true;
                     }
                 }
             }
