@@ -37,8 +37,7 @@ namespace BriraDor.Unity.Elements.Runtime.Heatmaps
 
             try
             {
-                var scn = await Core.Utilities.API.PostAsync(url, scene);
-                return scn;
+                return await Core.Utilities.API.PostAsync(url, scene);
             }
             catch (Exception e)
             {

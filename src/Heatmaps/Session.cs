@@ -169,7 +169,7 @@ namespace BriraDor.Unity.Elements.Runtime.Heatmaps
             APIQueue.Add(datum);
         }
 
-        public void StartRecording(string sId, DataPointMetaData dataPointMetaData)
+        public void StartRecording(string sceneId, DataPointMetaData dataPointMetaData)
         {
             if (_status == SessionStatus.Uninitialized)
             {
@@ -198,7 +198,7 @@ namespace BriraDor.Unity.Elements.Runtime.Heatmaps
             if (dataPointMetaData == null)
                 dataPointMetaData = new DataPointMetaData();
 
-            sceneID = sId;
+            sceneID = sceneId;
             _dataPointMetaData = dataPointMetaData;
             // Each call opens a new series and appends it, so stop and start yields several series
             // in one heatmap.

@@ -11,6 +11,6 @@ namespace BriraDor.Unity.Elements.Runtime.Heatmaps.Data
         /// <summary>
         /// Stores a direction vector, here TrackedObject.forward.
         /// </summary>
-        public Direction(Vector3 position) { x = position.x; y = position.y; z = position.z; }
+        public Direction(Vector3 direction) { x = direction.x; y = direction.y; z = direction.z; }
     }
 }
