@@ -58,26 +58,26 @@ namespace BriraDor.Unity.Elements.Runtime.Interactions
         
         public ValueDropdownList<int> stepAnimations()
         {
-            ValueDropdownList<int> objectiveDDL = new ValueDropdownList<int>();
+            ValueDropdownList<int> animationDDL = new ValueDropdownList<int>();
             
             for (int i = 0; i < this.stepAnimationAttachments.Count; ++i)
             {
-                objectiveDDL.Add(i + ": " + this.stepAnimationAttachments[i].textTitleText, i);
+                animationDDL.Add(i + ": " + this.stepAnimationAttachments[i].textTitleText, i);
             }
 
-            return objectiveDDL;
+            return animationDDL;
         }
         
         public ValueDropdownList<int> stepAttachments()
         {
-            ValueDropdownList<int> objectiveDDL = new ValueDropdownList<int>();
+            ValueDropdownList<int> attachmentDDL = new ValueDropdownList<int>();
             
             for (int i = 0; i < this.stepInteractiveAttachments.Count; ++i)
             {
-                objectiveDDL.Add(i + ": " + this.stepInteractiveAttachments[i].textTitleText, i);
+                attachmentDDL.Add(i + ": " + this.stepInteractiveAttachments[i].textTitleText, i);
             }
 
-            return objectiveDDL;
+            return attachmentDDL;
         }
     }
 }

@@ -65,32 +65,32 @@ namespace BriraDor.Unity.Elements.Runtime.Interactions
         
         public ValueDropdownList<int> stepAnimations()
         {
-            ValueDropdownList<int> objectiveDDL = new ValueDropdownList<int>();
+            ValueDropdownList<int> animationDDL = new ValueDropdownList<int>();
             if (this.stepAnimationAttachments == null)
             {
-                return objectiveDDL;
+                return animationDDL;
             }
             for (int i = 0; i < this.stepAnimationAttachments.Count; ++i)
             {
-                objectiveDDL.Add(i + ": " + this.stepAnimationAttachments[i].textTitleText, i);
+                animationDDL.Add(i + ": " + this.stepAnimationAttachments[i].textTitleText, i);
             }
 
-            return objectiveDDL;
+            return animationDDL;
         }
         
         public ValueDropdownList<int> stepAttachments()
         {
-            ValueDropdownList<int> objectiveDDL = new ValueDropdownList<int>();
+            ValueDropdownList<int> attachmentDDL = new ValueDropdownList<int>();
             if (this.stepInteractiveAttachments == null)
             {
-                return objectiveDDL;
+                return attachmentDDL;
             }
             for (int i = 0; i < this.stepInteractiveAttachments.Count; ++i)
             {
-                objectiveDDL.Add(i + ": " + this.stepInteractiveAttachments[i].textTitleText, i);
+                attachmentDDL.Add(i + ": " + this.stepInteractiveAttachments[i].textTitleText, i);
             }
 
-            return objectiveDDL;
+            return attachmentDDL;
         }
     }
 }
