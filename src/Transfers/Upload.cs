@@ -171,15 +171,15 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
 
         private async Task<AWSUploadCompleteMultipartResponse> AwsUploadComplete(string url)
         {
-            AWSUploadCompleteMultipartRequest aWSUploadCompleteMultipartRequest = new AWSUploadCompleteMultipartRequest();
+            AWSUploadCompleteMultipartRequest completeRequest = new AWSUploadCompleteMultipartRequest();
             // Parts are listed in array order, which is ascending part number, each with the ETag
             // saved when its upload succeeded.
-            aWSUploadCompleteMultipartRequest.Part = new AWSUploadCompleteMultipartRequestPart[this.uploadToken.Parts.Length];
+            completeRequest.Part = new AWSUploadCompleteMultipartRequestPart[this.uploadToken.Parts.Length];
 
             for (int i = 0; i < this.uploadToken.Parts.Length; i++)
             {
                 UploadTokenPart uploadTokenPart = this.uploadToken.Parts[i];
-                aWSUploadCompleteMultipartRequest.Part[i] = new AWSUploadCompleteMultipartRequestPart
+                completeRequest.Part[i] = new AWSUploadCompleteMultipartRequestPart
                 {
                     ETag = uploadTokenPart.ETag,
                     PartNumber = uploadTokenPart.Part,
@@ -188,7 +188,7 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
 
             // The request object goes to JSON and then to XML with the root element
             // CompleteMultipartUpload, which is the body format the complete call expects.
-            HttpContent httpContent = new StringContent(JsonConvert.DeserializeXNode(JsonConvert.SerializeObject(aWSUploadCompleteMultipartRequest), "CompleteMultipartUpload").ToString(), Encoding.UTF8, "text/xml");
+            HttpContent httpContent = new StringContent(JsonConvert.DeserializeXNode(JsonConvert.SerializeObject(completeRequest), "CompleteMultipartUpload").ToString(), Encoding.UTF8, "text/xml");
             return JsonConvert.DeserializeObject<AWSUploadCompleteMultipartResponse>(await AwsXmlPostAsync(url, httpContent));
         }
 
@@ -260,19 +260,19 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
 
         private async Task<bool> SendRequest(String identifier, UploadTokenPart part)
         {
-            using (var http_client = new HttpClient())
+            using (var httpClient = new HttpClient())
             {
                 // The file is opened inside the try, so a missing or locked file fails the part.
                 try
                 {
-                    using (var file_stream = System.IO.File.Open(this.filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
-                    using (var memory_stream = new System.IO.MemoryStream())
+                    using (var fileStream = System.IO.File.Open(this.filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
+                    using (var memoryStream = new System.IO.MemoryStream())
                     {
-                        file_stream.Seek(part.Start, System.IO.SeekOrigin.Begin);
+                        fileStream.Seek(part.Start, System.IO.SeekOrigin.Begin);
                         // Up to one chunk is copied into memory; for the last part the copy ends
                         // at the end of the file.
-                        await file_stream.CopyFromLengthAsync(memory_stream, 4096, this.chunkSizeUpload, ((long bytesTransferred) => { return; }), cancellationTokenSource.Token);
-                        memory_stream.Position = 0; // Reset stream position.
+                        await fileStream.CopyFromLengthAsync(memoryStream, 4096, this.chunkSizeUpload, ((long bytesTransferred) => { return; }), cancellationTokenSource.Token);
+                        memoryStream.Position = 0; // Reset stream position.
 
                         var progressReporter = new Progress<TransferProgress>();
                         progressReporter.ProgressChanged += ((object sender, TransferProgress progress) =>
@@ -288,8 +288,8 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
                                 this.Statistics.BytesTransferredTotal = this.bytesTransferred;
                             }
                         });
-                        StreamContentWithProgress content = new StreamContentWithProgress(memory_stream, 4096, progressReporter);
-                        var response = await http_client.PutAsync(part.Url, content, cancellationTokenSource.Token);
+                        StreamContentWithProgress content = new StreamContentWithProgress(memoryStream, 4096, progressReporter);
+                        var response = await httpClient.PutAsync(part.Url, content, cancellationTokenSource.Token);
                         response.EnsureSuccessStatusCode();
                         part.ETag = response.Headers.ETag.Tag;
 
