@@ -9,9 +9,9 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
             B, KB, MB, GB, TB, PB, EB, ZB, YB
         }
 
-        public ByteSize(long bytesPerSecond)
+        public ByteSize(long bytes)
         {
-            Bytes = bytesPerSecond;
+            Bytes = bytes;
         }
 
         public long Bytes;
@@ -48,8 +48,7 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
                 justTheBytePart = justTheBytePart / 1024;
                 mag += 1;
             }
-            ByteSizeUnit unit = (ByteSizeUnit)mag;
-            return ToSize(unit);
+            return ToSize((ByteSizeUnit)mag);
         }
     }
 }

@@ -201,7 +201,6 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
         {
             try
             {
-                var fileAbsolutePath = filePath;
                 // Starts from the part's own bytesTransferred, so a restarted part continues where
                 // its previous attempt stopped.
                 long fromPosition = part.start + part.bytesTransferred;
@@ -214,7 +213,7 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
 
                     // FileShare.ReadWrite lets parallel parts hold their own handles on the same
                     // file, each seeking to its own offset.
-                    using (var stream = new FileStream(fileAbsolutePath, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 4096, true))
+                    using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 4096, true))
                     {
                         stream.Seek(fromPosition, SeekOrigin.Begin);
 

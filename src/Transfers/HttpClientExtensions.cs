@@ -15,11 +15,9 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
             System.IO.Stream destination, IProgress<StreamProgress> progress = null,
             CancellationToken cancellationToken = default)
         {
-            // Get the http headers first to examine the content length
+            // Get the http headers first
             using (var response = await client.GetAsync(requestUri, HttpCompletionOption.ResponseHeadersRead, cancellationToken))
             {
-                var contentLength = response.Content.Headers.ContentLength;
-
                 using (var download = await response.Content.ReadAsStreamAsync())
                 {
                     // The body is copied whole even when the content length is unknown, as with
