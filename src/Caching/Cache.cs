@@ -57,11 +57,11 @@ namespace BriraDor.Unity.Elements.Runtime.Caching
             // Serialization errors come back in the result instead of being thrown.
             return await Task.Run(() =>
                                   {
-                                      string str = null;
+                                      string json = null;
                                       Error error = null;
                                       try
                                       {
-                                          str = JsonConvert.SerializeObject(Contents);
+                                          json = JsonConvert.SerializeObject(Contents);
                                       }
                                       catch
                                       {
@@ -70,7 +70,7 @@ namespace BriraDor.Unity.Elements.Runtime.Caching
 
                                       return new CacheTaskResult<Cache<T>, string>(
                                           this,
-                                          str,
+                                          json,
                                           error);
                                   });
         }
