@@ -90,7 +90,7 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
         public double GetProgress()
         {
             // Returns a percentage from 0 to 100; if the size is zero the division gives NaN.
-            return ((double)this.bytesTransferred / (double)this.uploadToken.Size) * 100.0;
+            return (double)this.bytesTransferred / this.uploadToken.Size * 100.0;
         }
 
         private async Task Cleanup(UploadToken uploadToken)
@@ -160,8 +160,8 @@ namespace BriraDor.Unity.Elements.Runtime.Transfers
                 HttpResponseMessage response = await client.PostAsync(url, httpContent, this.cancellationTokenSource.Token);
                 response.EnsureSuccessStatusCode();
 
-                string str = await response.Content.ReadAsStringAsync();
-                XElement xml = XElement.Parse(str);
+                string body = await response.Content.ReadAsStringAsync();
+                XElement xml = XElement.Parse(body);
 
                 // The XML reply is turned into JSON with the root element omitted so it can be
                 // read into the response classes by Newtonsoft.
